@@ -148,7 +148,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Jogging
 						
 						timeTicksStart = Environment.TickCount;
 						
-						if (m_JoggingConfiguration.Calibration.Mode == CalibrationMode.Idle)
+						if (m_JoggingConfiguration.Calibration.Mode == CalibrationMode.None)
 						{
 							if (m_bJogging)
 							{

@@ -322,10 +322,10 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Jogging
 					Log.Exception(exc);
 				}
 
-				// Only HOLD_TO_RUN and ROBOT units get frame, mode, tool and work object lists;
+				// Only Manipulator and Positioner units get frame, mode, tool and work object lists;
 				// any other type leaves those four lists empty and disabled.
-				if ((m_MechanicalUnit != null) && ((m_MechanicalUnit.Type == UnitType.HOLD_TO_RUN)
-                        || (m_MechanicalUnit.Type == UnitType.ROBOT)))
+				if ((m_MechanicalUnit != null) && ((m_MechanicalUnit.Type == UnitType.Manipulator)
+                        || (m_MechanicalUnit.Type == UnitType.Positioner)))
 				{
 					// FillFrames runs here on the UI thread, while modes, tools and work objects
 					// are read through queued jobs and marshalled back with BeginInvoke.

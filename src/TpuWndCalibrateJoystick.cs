@@ -16,6 +16,7 @@ using DRAVEVIO.Robotics.Paint.Users;
 using DRAVEVIO.Robotics.Paint.TPU.Hardware.Status;
 using DRAVEVIO.Robotics.Paint.IO.FileServices;
 using DRAVEVIO.Robotics.Paint.Controller.IRC5;
+using Joystick = DRAVEVIO.Robotics.Paint.TPU.Hardware.Joystick;
 
 namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Jogging
 {
