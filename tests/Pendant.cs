@@ -48,9 +48,9 @@ static class Pendant
 		WaitFor(() => Configuration.Instance.Joystick != null && Configuration.Instance.Calibration.Calibrated);
 	}
 
-	public static Controller Controller { get { return TpuWindowBaseRobot.GetController(); } }
-	public static Jogging Jogging { get { return Controller.Motion.Jogging; } }
-	public static MechanicalUnit Unit(string name) { return Controller.Motion.GetMechanicalUnit(name); }
+	public static Controller Robot { get { return TpuWindowBaseRobot.GetController(); } }
+	public static Jogging Settings { get { return Robot.Motion.Jogging; } }
+	public static MechanicalUnit Unit(string name) { return Robot.Motion.GetMechanicalUnit(name); }
 	public static HW.Hardware Hardware { get { return (HW.Hardware) Host.Hardware; } }
 	public static HW.Joystick.Joystick Joystick { get { return Hardware.Joystick; } }
 	public static Mode ModeOf(string id) { return Configuration.Instance.AllModes.Find(m => m.ID == id); }
@@ -138,11 +138,11 @@ static class Pendant
 		foreach (Keys key in new[] { Keys.Up, Keys.Down, Keys.F1, Keys.F2 }) Key(key, false);
 		while (Popup != null) Key(Keys.Escape, true);
 		if (Ui(() => Host.ActiveScreen is TpuWndCalibrateJoystick)) Shortcut("Abort");
-		Controller.Mode = ControllerMode.ManualReduced;
+		Robot.Mode = ControllerMode.ManualReduced;
 		File.WriteAllText(CalibrationFile, Calibration);
 		Configuration.Instance.Calibration.SetCalibrationData(Calibration);
 		Joystick.Position = (int[]) Rest.Clone();
-		Jogging.MechanicalUnit = "ROB_1";
+		Settings.MechanicalUnit = "ROB_1";
 		TpuWndJogging window = Ui(() => (TpuWndJogging) Host.ActiveScreen);
 		WaitFor(() => List(window, "lbTools").Items.Count == 2 && List(window, "lbModes").Items.Count == 4);
 		Unit("ROB_1").CoordinateSystem = CoordinateSystem.World;
