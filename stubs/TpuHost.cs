@@ -80,12 +80,11 @@ namespace DRAVEVIO.Robotics.Paint.TPU
 
 		public void Trace(string text) { Logging.Log.Msg(Logging.Log.Severity.INFORMATION, text); }
 
-		/// <summary>Shows the window as the screen, over the one shown before.</summary>
+		/// <summary>Shows the window as the screen, over the one shown before; the active one anew.</summary>
 		public void TpuShow(TpuWindowBase window)
 		{
 			OnUi(() =>
 			{
-				if (window == ActiveScreen) return;
 				if (!_initialized.Contains(window))
 				{
 					_initialized.Add(window);

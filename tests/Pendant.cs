@@ -58,6 +58,21 @@ static class Pendant
 	public static T Ui<T>(Func<T> func) { return (T) Host.Invoke(func); }
 	public static void Ui(Action action) { Host.Invoke(action); }
 
+	class Signal : DRAVEVIO.Robotics.Paint.Threading.WorkerThread.JobBase
+	{
+		public readonly ManualResetEvent Done = new ManualResetEvent(false);
+		public override void Main() { Done.Set(); }
+	}
+
+	/// <summary>Waits until the jobs queued so far and what they posted to the UI thread have run.</summary>
+	public static void Settle()
+	{
+		Signal signal = new Signal();
+		Host.WorkerThread.AddJob(signal);
+		Assert.True(signal.Done.WaitOne(10000));
+		Ui(() => { });
+	}
+
 	public static void WaitFor(Func<bool> condition, int milliseconds = 10000)
 	{
 		DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
@@ -114,6 +129,12 @@ static class Pendant
 
 	public static void Key(Keys key, bool down) { Ui(() => Host.HandleKey(key, down)); }
 
+	/// <summary>The user presses the button of the top popup that has this text.</summary>
+	public static void Answer(string text)
+	{
+		Ui(() => { foreach (Control c in Host.ActiveScreen.TpuGetActivePopupWindow().Controls) if (c is Button && c.Text == text) ((Button) c).PerformClick(); });
+	}
+
 	public static void Shortcut(string id) { Ui(() => Host.ActiveScreen.Menu.GetItem(id).PerformClick()); }
 
 	public static TpuPopupBase Popup { get { return Ui(() => Host.ActiveScreen.TpuGetActivePopupWindow()); } }
@@ -144,8 +165,11 @@ static class Pendant
 		Joystick.Position = (int[]) Rest.Clone();
 		Settings.MechanicalUnit = "ROB_1";
 		TpuWndJogging window = Ui(() => (TpuWndJogging) Host.ActiveScreen);
-		WaitFor(() => List(window, "lbTools").Items.Count == 2 && List(window, "lbModes").Items.Count == 4);
+		WaitFor(() => List(window, "lbModes").Items.Count == 4);
+		Settle();
 		Unit("ROB_1").CoordinateSystem = CoordinateSystem.World;
+		Unit("ROB_1").Tool = "tool0";
+		Unit("ROB_1").Workobject = "wobj0";
 		Configuration.Instance.JogMode = ModeOf("Axis1-3");
 		WaitFor(() => List(window, "lbModes").SelectedText == "Axis 1 - 3");
 		return window;
