@@ -130,6 +130,12 @@ namespace DRAVEVIO.Robotics.Paint.TPU
 		protected void QueueJob(WorkHandler handler, object obj) { Host.WorkerThread.AddJob(new Job(handler, obj)); }
 
 		public void TpuInvalidate() { Invalidate(); }
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			base.OnPaint(e);
+			if (BorderFrame == DRAVEVIO.Robotics.Paint.TPU.Controls.BorderFrame.Around) e.Graphics.DrawRectangle(Pens.Black, 0, 0, Width - 1, Height - 1);
+		}
 	}
 
 	public class TpuWindowBase : TpuGuiBase
