@@ -127,7 +127,7 @@ namespace DRAVEVIO.Robotics.Paint.Controller.IRC5.Motion
 		public event Handler<Jogging, string> MechanicalUnitChanged;
 		public event Handler<Jogging, IncrementalSize> IncrementalSizeChanged;
 
-		public int PollRate { get; set; } = 100;
+		public int PollRate { get; } = 100;
 		public int ChangeCount { get; private set; } = 1;
 		/// <summary>The jog vector the controller currently executes.</summary>
 		public int[] JogCommand { get; private set; } = new int[6];

@@ -58,14 +58,9 @@ namespace DRAVEVIO.Robotics.Paint.TPU
 
 	public class DrawEventArgs : EventArgs
 	{
-		public DrawEventArgs(Graphics graphics, Rectangle clipRectangle)
-		{
-			Graphics = graphics;
-			ClipRectangle = clipRectangle;
-		}
+		public DrawEventArgs(Graphics graphics, Rectangle clipRectangle) { Graphics = graphics; }
 
 		public Graphics Graphics { get; }
-		public Rectangle ClipRectangle { get; }
 	}
 
 	/// <summary>Restricts a window in some controller modes or states; the stand-in restricts nothing.</summary>
