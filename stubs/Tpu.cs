@@ -96,7 +96,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU
 
 		public delegate void WorkHandler(object obj);
 
-		class Job : WorkerThread.JobBase
+		internal class Job : WorkerThread.JobBase
 		{
 			readonly WorkHandler _handler;
 			readonly object _obj;

@@ -114,11 +114,11 @@ namespace DRAVEVIO.Robotics.Paint.TPU
 			_shortcutBar.Controls.AddRange(window.Menu.ToArray());
 			IntPtr handle = window.Handle;
 			window.TpuActivate();
-			QueueJob(() =>
+			WorkerThread.AddJob(new TpuGuiBase.Job(obj =>
 			{
 				object data = window.TpuInitializeData();
 				window.BeginInvoke(new Action(() => window.TpuInitializeDataFinished(data)));
-			});
+			}, null));
 		}
 
 		void Leave(TpuWindowBase window)
@@ -130,16 +130,6 @@ namespace DRAVEVIO.Robotics.Paint.TPU
 			_shortcutBar.Controls.Clear();
 		}
 
-		void QueueJob(Action action) { WorkerThread.AddJob(new ActionJob(action)); }
-
-		class ActionJob : WorkerThread.JobBase
-		{
-			readonly Action _action;
-
-			public ActionJob(Action action) { _action = action; }
-
-			public override void Main() { _action(); }
-		}
 
 		internal void ShowPopup(TpuWindowBase owner, TpuPopupBase popup)
 		{
