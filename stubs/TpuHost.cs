@@ -176,10 +176,10 @@ namespace DRAVEVIO.Robotics.Paint.TPU
 			if (!KeyMap.TryGetValue(key, out tpuKey)) return false;
 			if (!down)
 			{
-				((Hardware.Hardware) Hardware).Keyboard.Release(tpuKey);
+				_hardware.Keyboard.Release(tpuKey);
 				return true;
 			}
-			((Hardware.Hardware) Hardware).Keyboard.Press(tpuKey);
+			_hardware.Keyboard.Press(tpuKey);
 			foreach (TpuKeyboardHookupBase hookup in _hookups)
 				if (hookup.TpuKeyDown(new TpuKeyEventArgs(tpuKey))) break;
 			return true;
