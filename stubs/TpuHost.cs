@@ -128,6 +128,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU
 			window.TpuDeinitializeData();
 			_screen.Controls.Remove(window);
 			_shortcutBar.Controls.Clear();
+			Focus(); // the keys come to this window, not to a control taken away above
 		}
 
 
