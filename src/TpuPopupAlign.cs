@@ -106,12 +106,10 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Jogging
 		/// </summary>
 		protected override void TpuDeactivate()
 		{
-			// Must do this last!
-			base.TpuDeactivate();
-
 			// A null unit at activation means nothing was saved, so there is nothing to restore.
 			if (_unit == null)
 			{
+				base.TpuDeactivate();
 				return;
 			}
 
@@ -127,6 +125,9 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Jogging
 			{
 				Controller.Motion.ReleaseMaster();
 			}
+
+			// Must do this last!
+			base.TpuDeactivate();
 		}
 
 		/// <summary>
