@@ -74,6 +74,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Jogging
 		protected override void OnResize(EventArgs e)
 		{
 			base.OnResize (e);
+			if (m_bmpOffscreen != null) m_bmpOffscreen.Dispose();
 			m_bmpOffscreen = null; // force re-create to new size later
 		}
 		

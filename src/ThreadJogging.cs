@@ -144,7 +144,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Jogging
 						// Calculate for how long this signal should be sent
 						timeTimeout = _pollRate - (Environment.TickCount - timeTicksStart);
 						if (timeTimeout > 0)		
-							m_eventJoystick.WaitOne(_pollRate, false);
+							m_eventJoystick.WaitOne(timeTimeout, false);
 						
 						timeTicksStart = Environment.TickCount;
 						
