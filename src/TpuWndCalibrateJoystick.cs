@@ -187,13 +187,13 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Jogging
                                 {
                                     File file = ((DRAVEVIO.Robotics.Paint.TPU.Hardware.Hardware)m_iTpuApplication.Hardware).PersistentFileSystem.CreateFile("JoystickCalibrationData.xml");
                                     DRAVEVIO.Robotics.Paint.IO.FileServices.File.WriteAllText(file, Configuration.Instance.Joystick.Calibration.GetCalibrationData(Configuration.Instance.Joystick.ID));
+                                    // Clears the saved copy so that TpuDeactivate does not restore the
+                                    // previous calibration over the one just saved. A failed write
+                                    // keeps the copy and the screen open.
+                                    m_strCalibrationData = "";
+                                    TpuFinishWindow();
                                 }
                                 catch (System.Exception exc) { Logging.Log.Exception(exc); }
-                                // Clears the saved copy so that TpuDeactivate does not restore the
-                                // previous calibration over the one just saved. This happens even
-                                // if the write to storage failed.
-                                m_strCalibrationData = "";
-                                TpuFinishWindow();
                             }
                             break;
                         case DRAVEVIO.Robotics.Paint.TPU.Buttons.No:
@@ -221,6 +221,10 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Jogging
             if (disposing && components != null)
             {
                 components.Dispose();
+            }
+            if (disposing && m_eventReadNewValues != null)
+            {
+                m_eventReadNewValues.Close();
             }
             base.Dispose(disposing);
         }
