@@ -19,6 +19,10 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Jogging
 
 		MechanicalUnit m_MechanicalUnit;
 		private static TpuPopupJogging m_Instance;
+		/// <summary>
+		/// Moves on at each activation and deactivation; tells the current initialization job.
+		/// </summary>
+		int m_Activations;
 
 		#endregion
 
@@ -108,8 +112,13 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Jogging
 				// cannot refill lists that are cleared below.
 				base.TpuDeactivate();
 
+				m_Activations++;
 				Configuration.Instance.JoggingModeChanged -= Instance_JoggingModeChanged;
 				Configuration.Instance.UnitChanged -= Instance_UnitChanged;
+				if (m_MechanicalUnit != null)
+				{
+					m_MechanicalUnit.CoordinateSystemChanged -= m_MechanicalUnit_CoordinateSystemChanged;
+				}
 
 				try
 				{
@@ -159,7 +168,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Jogging
 
 				// Controller data is read from a queued job so activation does not block the UI
 				// thread.
-				QueueJob(InitializeData, null);
+				QueueJob(InitializeData, ++m_Activations);
 			}
 			catch (Exception exc)
 			{
@@ -175,6 +184,11 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Jogging
 		{
 			try
 			{
+				// A job queued before the popup was last closed subscribes nothing.
+				if (!obj.Equals(m_Activations))
+				{
+					return;
+				}
 				// Mode events are hooked before the unit list is posted and unit events after, and
 				// TpuDeactivate removes both, so every activation subscribes exactly once.
 				Configuration.Instance.JoggingModeChanged += Instance_JoggingModeChanged;
@@ -232,9 +246,8 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Jogging
 		private void lbUnits_OnCursorChanged(int cursor)
 		{
 			MechanicalUnit unit;
-			// Throws if no item is selected; that path runs before the try block and is not caught
-			// here.
-			unit = lbUnits.SelectedItem.Tag as MechanicalUnit;
+			// Nothing is done while no item is selected.
+			unit = lbUnits.SelectedItem?.Tag as MechanicalUnit;
 			if (unit == null)
 			{
 				return;

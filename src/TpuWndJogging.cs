@@ -226,6 +226,13 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Jogging
         base.Controller.Motion.Jogging.IncrementalSizeChanged -=
           new Handler<Jogging, IncrementalSize>(
           this.Jogging_IncrementalSizeChanged);
+        // The unit's frame handler, added in Instance_UnitChanged, goes too.
+        if (null != m_MechanicalUnit)
+        {
+          m_MechanicalUnit.CoordinateSystemChanged -=
+            new Handler<MechanicalUnit, CoordinateSystem>(
+            this.m_MechanicalUnit_CoordinateSystemChanged);
+        }
 
         // Clear all lists
         this.lbUnits.Items.Clear();
@@ -301,9 +308,9 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Jogging
     /// </param>
     private void lbUnits_OnCursorChanged(int cursor)
     {
-      // Items hold their MechanicalUnit in Tag. An item without one is ignored.
+      // Items hold their MechanicalUnit in Tag. An item without one, or no item, is ignored.
       MechanicalUnit mechanicalUnit =
-        this.lbUnits.SelectedItem.Tag as MechanicalUnit;
+        this.lbUnits.SelectedItem?.Tag as MechanicalUnit;
 
       if (null == mechanicalUnit)
       {

@@ -51,6 +51,7 @@ public class CalibrationTests
 		Holds(() => Host.ActiveScreen == window, 600);
 		TpuWndCalibrateJoystick screen = Open();
 		Assert.Equal(0, Ui(() => List(window, "lbUnits").Items.Count));
+		Assert.DoesNotContain(window, Targets(Unit("ROB_1"), "CoordinateSystemChanged"));
 		Shortcut("Next");
 		Robot.State = ControllerState.MotorsOff;
 		Holds(() => Kept.Mode == CalibrationMode.ZeroPoint, 600);
@@ -70,6 +71,11 @@ public class CalibrationTests
 		Hold(screen, 2000, 2010, 2020, 2030);
 		Shortcut("Next");
 		Assert.StartsWith("Calibration finished", Text(screen));
+		Directory.CreateDirectory(CalibrationFile); // the file cannot be written: the screen stays
+		Shortcut("Next");
+		Answer("Yes");
+		Assert.Same(screen, Ui(() => Host.ActiveScreen));
+		Directory.Delete(CalibrationFile);
 		Shortcut("Next");
 		Answer("Yes");
 		WaitFor(() => Host.ActiveScreen is TpuWndJogging);

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using DRAVEVIO.Robotics.Paint.Controller.IRC5;
 using DRAVEVIO.Robotics.Paint.Controller.IRC5.Motion;
@@ -78,5 +79,27 @@ public class KeyboardTests
 		Key(Keys.F7, false);
 		Assert.Null(Popup);
 		Assert.True(Ui(() => lists.All(n => List(popup, n).Items.Count == 0 && !List(popup, n).Enabled)));
+		Assert.DoesNotContain(popup, Targets(Unit("ROB_1"), "CoordinateSystemChanged"));
+	}
+
+	[Fact]
+	public void JoggingPopupClosedBeforeItsDataCameListensOnceWhenOpenedAgain()
+	{
+		Reset();
+		TpuPopupJogging popup = TpuPopupJogging.Instance;
+		ManualResetEvent go = HoldWorker();
+		Key(Keys.F7, true);
+		Key(Keys.F7, true);
+		Assert.Null(Popup);
+		go.Set();
+		Settle();
+		Assert.DoesNotContain(popup, Targets(Configuration.Instance, "_unitChanged"));
+		Assert.Equal(0, Ui(() => List(popup, "lbWObjs").Items.Count));
+
+		Key(Keys.F7, true);
+		WaitFor(() => List(popup, "lbWObjs").Items.Count == 2);
+		Settle();
+		Assert.Single(Targets(Configuration.Instance, "_unitChanged"), popup);
+		Key(Keys.F7, true);
 	}
 }

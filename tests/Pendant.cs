@@ -64,6 +64,27 @@ static class Pendant
 		public override void Main() { Done.Set(); }
 	}
 
+	class Hold : DRAVEVIO.Robotics.Paint.Threading.WorkerThread.JobBase
+	{
+		public readonly ManualResetEvent Go = new ManualResetEvent(false);
+		public override void Main() { Go.WaitOne(10000); }
+	}
+
+	/// <summary>Holds the worker thread, so jobs queued now wait, until the event given back is set.</summary>
+	public static ManualResetEvent HoldWorker()
+	{
+		Hold hold = new Hold();
+		Host.WorkerThread.AddJob(hold);
+		return hold.Go;
+	}
+
+	/// <summary>The objects whose handlers the event's field holds.</summary>
+	public static object[] Targets(object owner, string name)
+	{
+		Delegate handlers = Field<Delegate>(owner, name);
+		return handlers == null ? new object[0] : Array.ConvertAll(handlers.GetInvocationList(), h => h.Target);
+	}
+
 	/// <summary>Waits until the jobs queued so far and what they posted to the UI thread have run.</summary>
 	public static void Settle()
 	{
@@ -160,6 +181,7 @@ static class Pendant
 		while (Popup != null) Key(Keys.Escape, true);
 		if (Ui(() => Host.ActiveScreen is TpuWndCalibrateJoystick)) Shortcut("Abort");
 		Robot.Mode = ControllerMode.ManualReduced;
+		if (Directory.Exists(CalibrationFile)) Directory.Delete(CalibrationFile);
 		File.WriteAllText(CalibrationFile, Calibration);
 		Configuration.Instance.Calibration.SetCalibrationData(Calibration);
 		Joystick.Position = (int[]) Rest.Clone();
