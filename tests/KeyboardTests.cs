@@ -100,6 +100,5 @@ public class KeyboardTests
 		WaitFor(() => List(popup, "lbWObjs").Items.Count == 2);
 		Settle();
 		Assert.Single(Targets(Configuration.Instance, "_unitChanged"), popup);
-		Key(Keys.F7, true);
 	}
 }

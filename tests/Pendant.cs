@@ -58,24 +58,20 @@ static class Pendant
 	public static T Ui<T>(Func<T> func) { return (T) Host.Invoke(func); }
 	public static void Ui(Action action) { Host.Invoke(action); }
 
-	class Signal : DRAVEVIO.Robotics.Paint.Threading.WorkerThread.JobBase
+	/// <summary>A worker-thread job that runs the action.</summary>
+	class Job : DRAVEVIO.Robotics.Paint.Threading.WorkerThread.JobBase
 	{
-		public readonly ManualResetEvent Done = new ManualResetEvent(false);
-		public override void Main() { Done.Set(); }
-	}
-
-	class Hold : DRAVEVIO.Robotics.Paint.Threading.WorkerThread.JobBase
-	{
-		public readonly ManualResetEvent Go = new ManualResetEvent(false);
-		public override void Main() { Go.WaitOne(10000); }
+		readonly Action _action;
+		public Job(Action action) { _action = action; }
+		public override void Main() { _action(); }
 	}
 
 	/// <summary>Holds the worker thread, so jobs queued now wait, until the event given back is set.</summary>
 	public static ManualResetEvent HoldWorker()
 	{
-		Hold hold = new Hold();
-		Host.WorkerThread.AddJob(hold);
-		return hold.Go;
+		ManualResetEvent go = new ManualResetEvent(false);
+		Host.WorkerThread.AddJob(new Job(() => go.WaitOne(10000)));
+		return go;
 	}
 
 	/// <summary>The objects whose handlers the event's field holds.</summary>
@@ -88,9 +84,9 @@ static class Pendant
 	/// <summary>Waits until the jobs queued so far and what they posted to the UI thread have run.</summary>
 	public static void Settle()
 	{
-		Signal signal = new Signal();
-		Host.WorkerThread.AddJob(signal);
-		Assert.True(signal.Done.WaitOne(10000));
+		ManualResetEvent done = new ManualResetEvent(false);
+		Host.WorkerThread.AddJob(new Job(() => done.Set()));
+		Assert.True(done.WaitOne(10000));
 		Ui(() => { });
 	}
 
