@@ -9,7 +9,7 @@ using DRAVEVIO.Robotics.Paint.Controller.IRC5.Motion;
 namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Jogging
 {
 	/// <summary>
-	/// Popup dialog for align align.
+	/// Popup dialog for aligning a unit.
 	/// </summary>
 	public partial class TpuPopupAlign : TpuPopupBaseRobot
 	{

@@ -223,7 +223,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Jogging
 
 				foreach (MechanicalUnit m in lstMechanicalUnits)
 				{
-					// Units that are not activated are left out, so the selected name at 205
+					// Units that are not activated are left out, so the selected name set below
 					// matches nothing when the jogging unit is not activated.
 					if (m.Activated)
 					{
@@ -348,7 +348,8 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Jogging
 					QueueJob(GetWorkobjects, null);
 
 					// Subscribed after the lists are filled or queued and only for the unit types
-					// above, so the handler at 281 finds a subscription only on those units.
+					// above, so the unhooking at the top of this handler finds a subscription only
+					// on those units.
 					m_MechanicalUnit.CoordinateSystemChanged += new Handler<MechanicalUnit, CoordinateSystem>(m_MechanicalUnit_CoordinateSystemChanged);
 				}
 				else
@@ -529,9 +530,10 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Jogging
 
 				lbFrames.Items.Clear();
 
-				// Frame names come from the CoordinateSystem enum through RobotResources, and 477
-				// and 538 select by the same RobotResources string, so the display text is the
-				// match key and a renamed resource breaks selection.
+				// Frame names come from the CoordinateSystem enum through RobotResources, and the
+				// selection below and m_MechanicalUnit_CoordinateSystemChanged select by the same
+				// RobotResources string, so the display text is the match key and a renamed
+				// resource breaks selection.
 				lbFrames.FillEnumEntries(typeof(CoordinateSystem), RobotResources);
 
 				lbFrames.SelectedText = RobotResources.GetString(Configuration.Instance.Unit.CoordinateSystem);
